@@ -20,6 +20,7 @@ namespace MCStronghold
     /// Harmony prefix for ItemGroup.Equals: two item groups count as equal when their
     /// itemSpawnTypeName strings match, whatever their object identity.
     /// </summary>
+    [HarmonyPatch(typeof(UnityEngine.Object))]
     internal class ItemGroupPatch
     {
         [HarmonyPatch(nameof(ItemGroup.Equals))]

@@ -76,4 +76,18 @@ public class PluginTests
         Assert.Contains("MansionMoonsList = Paid", file);
         Assert.Contains("StrongholdRarity = 300", file);
     }
+
+    [Fact]
+    public void AfterAwakeItemGroupsCompareBySpawnTypeName()
+    {
+        Load(null);
+        ItemGroup small = new ItemGroup { itemSpawnTypeName = "Small" };
+        UnityEngine.AudioClip clip = new UnityEngine.AudioClip();
+
+        Assert.True(small.Equals(new ItemGroup { itemSpawnTypeName = "Small" }));
+        Assert.False(small.Equals(new ItemGroup { itemSpawnTypeName = "Big" }));
+        // Anything that is not an ItemGroup on either side runs the original reference equality.
+        Assert.False(small.Equals(clip));
+        Assert.True(clip.Equals(clip));
+    }
 }
