@@ -35,7 +35,7 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         // Null when no file is there, as Unity's.
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? new AssetBundle() : null;
 
         // The placeholder bundle holds no data: each asset is a blank one named after its file.
         public T LoadAsset<T>(string name) where T : Object, new() => new T { name = Path.GetFileNameWithoutExtension(name) };
