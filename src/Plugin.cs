@@ -27,8 +27,8 @@ namespace MCStronghold
         [HarmonyPrefix]
         public static bool FixItemGroupEquals(ref bool __result, object __instance, object other)
         {
-            // The null checks after the pattern match are redundant for reference types but
-            // harmless; a non-ItemGroup instance falls through to the original method.
+            // Unity's != null also counts a destroyed object as null; a non-ItemGroup instance
+            // falls through to the original method.
             if (__instance is ItemGroup a && a != null)
             {
                 if (other is ItemGroup b && b != null)
